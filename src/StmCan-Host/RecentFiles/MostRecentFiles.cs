@@ -24,4 +24,9 @@ namespace TALRENOR
             this.fileName = fileName;
         }
     }
+
+    /// The most recently used files
+    public class MostRecentFiles
+    {
+    }
 }
