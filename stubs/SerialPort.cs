@@ -77,7 +77,7 @@ namespace System.IO.Ports
         {
             int handle = fd;
             fd = -1;
-            if (reader != null && reader != Thread.CurrentThread)
+            if (reader != null)
             {
                 reader.Join();
             }
@@ -87,18 +87,17 @@ namespace System.IO.Ports
 
         public void Write(byte[] buffer, int offset, int count)
         {
-            byte[] data = new byte[count];
-            Buffer.BlockCopy(buffer, offset, data, 0, count);
-            while (data.Length > 0)
+            while (count > 0)
             {
-                int written = write(fd, data, (IntPtr)data.Length).ToInt32();
+                byte[] rest = new byte[count];
+                Buffer.BlockCopy(buffer, offset, rest, 0, count);
+                int written = write(fd, rest, (IntPtr)count).ToInt32();
                 if (written < 0)
                 {
                     throw new IOException("Can't write to " + PortName + ", errno " + Marshal.GetLastWin32Error());
                 }
-                byte[] rest = new byte[data.Length - written];
-                Buffer.BlockCopy(data, written, rest, 0, rest.Length);
-                data = rest;
+                offset += written;
+                count -= written;
             }
         }
 
