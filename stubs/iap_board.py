@@ -1,11 +1,12 @@
 #!/usr/bin/env python3
 """Stand-in for the STM32 board's IAP bootloader, on a pseudo-terminal (no board on these machines).
 
-python3 stubs/iap_board.py PORT IMAGE
+python3 stubs/iap_board.py PORT IMAGE [PAGE_TIME]
 Links a pseudo-terminal at PORT. Each time the host opens it (a real board is reset then),
 it boots, says hello (EB A5 55 AA) and answers the host's frames: 01 handshake, 02 erase,
 04 + page count (UInt32, little-endian) then raw 512-byte pages, F3 run firmware, which
-writes the pages received to IMAGE."""
+writes the pages received to IMAGE. Writing a page takes PAGE_TIME seconds (default 0); bytes that
+arrive meanwhile are lost, as on a board that doesn't serve its UART while it writes flash."""
 import os, pty, select, struct, sys, time, tty
 
 HEAD = b"\xEB\xA5"
@@ -13,7 +14,7 @@ PAGE_SIZE = 512
 BOOT_TIME = 0.3
 
 
-def main(port, image):
+def main(port, image, page_time=0.0):
     master, slave = pty.openpty()
     tty.setraw(slave)
     if os.path.lexists(port):
@@ -45,6 +46,14 @@ def main(port, image):
                 if len(data) < PAGE_SIZE:
                     break
                 flash, data, pages = flash + data[:PAGE_SIZE], data[PAGE_SIZE:], pages - 1
+                if page_time:
+                    time.sleep(page_time)
+                    data = b""
+                    try:
+                        while select.select([master], [], [], 0)[0] and os.read(master, 4096):
+                            pass
+                    except OSError:
+                        pass
                 os.write(master, HEAD + b"\x04\xFF")
                 continue
             start = data.find(HEAD)
@@ -68,4 +77,4 @@ def main(port, image):
 
 
 if __name__ == "__main__":
-    main(sys.argv[1], sys.argv[2])
+    main(sys.argv[1], sys.argv[2], float(sys.argv[3]) if len(sys.argv) > 3 else 0.0)

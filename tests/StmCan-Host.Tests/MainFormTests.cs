@@ -67,12 +67,14 @@ namespace StmCanHost.Tests
             }
         }
 
-        [Fact]
-        public void UpdateFlashesTheBoardOnTheChosenPort()
+        [Theory]
+        [InlineData("0")]
+        [InlineData("0.2")]
+        public void UpdateFlashesTheBoardOnTheChosenPort(string pageTime)
         {
             byte[] payload = Enumerable.Range(0, 2 * 512 + 100).Select(i => (byte)(i * 7)).ToArray();
             string port = Path.GetTempFileName() + ".tty", image = Path.GetTempFileName();
-            ProcessStartInfo start = new ProcessStartInfo("python3", "iap_board.py " + port + " " + image)
+            ProcessStartInfo start = new ProcessStartInfo("python3", "iap_board.py " + port + " " + image + " " + pageTime)
             {
                 WorkingDirectory = AppDomain.CurrentDomain.BaseDirectory,
                 UseShellExecute = false,

@@ -209,7 +209,6 @@ namespace TALRENOR
             System.Windows.Forms.Application.DoEvents();
             System.Threading.Thread.Sleep(100);
 
-            mState = STM32Status.Flash;
             for (page = 0; page < pagecount && mState != STM32Status.Error; page++)
             {
                 byte[] sendData = new byte[PAGE_SIZE];
@@ -219,6 +218,7 @@ namespace TALRENOR
                 {
                     sendData[i] = 0xFF;
                 }
+                mState = STM32Status.Flash;
                 mSerial.Write(sendData, 0, PAGE_SIZE);
                 this.mTimer.Start();
                 while (mState == STM32Status.Flash) { System.Windows.Forms.Application.DoEvents(); System.Threading.Thread.Sleep(20); }
