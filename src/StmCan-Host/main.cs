@@ -26,15 +26,15 @@ namespace TALRENOR
         ResourceManager rm = null;
         bool wfmFileOK;
         STM32Downloader downloader;
-        public RegistryKey belrarenKey;
+        public RegistryKey baseKey;
         public main()
         {
             //
             // The InitializeComponent() call is required for Windows Forms designer support.
             //
             InitializeComponent();
-            belrarenKey = TALRENOR.Custom.BaseKey;
-            belrarenKey.SetValue("installPath", Application.StartupPath);
+            baseKey = TALRENOR.Custom.BaseKey;
+            baseKey.SetValue("installPath", Application.StartupPath);
             ////////////////////////////
             /// 根据选择的语言初始化界面
             /////////////////////////////
@@ -51,7 +51,7 @@ namespace TALRENOR
             btClose.Text = rm.GetString("Close");
             lMessage.Text = "";
             //////////////////////////////
-            tbFilename.Text = (string)belrarenKey.GetValue("path");
+            tbFilename.Text = (string)baseKey.GetValue("path");
             wfmFileOK = ParseWFM(tbFilename.Text, false);
         }
 
@@ -169,7 +169,7 @@ namespace TALRENOR
             if (dlgOpen.ShowDialog() == DialogResult.OK)
             {
                 tbFilename.Text = dlgOpen.FileName;
-                belrarenKey.SetValue("path", tbFilename.Text);
+                baseKey.SetValue("path", tbFilename.Text);
 
                 wfmFileOK = ParseWFM(dlgOpen.FileName, true);
             }
