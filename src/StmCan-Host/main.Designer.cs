@@ -20,8 +20,8 @@ namespace TALRENOR
         private System.Windows.Forms.Label lPath;
         private System.Windows.Forms.Button btChoice;
         private System.Windows.Forms.Label lMB;
-        private System.Windows.Forms.RadioButton rbDalriRen;
-        private System.Windows.Forms.RadioButton rbOne;
+        private System.Windows.Forms.RadioButton rbR71;
+        private System.Windows.Forms.RadioButton rbR7X;
         private System.Windows.Forms.Label label1;
         private System.Windows.Forms.Label label2;
         private System.Windows.Forms.TextBox tbVersion;
@@ -57,8 +57,8 @@ namespace TALRENOR
             this.lPath = new System.Windows.Forms.Label();
             this.btChoice = new System.Windows.Forms.Button();
             this.lMB = new System.Windows.Forms.Label();
-            this.rbDalriRen = new System.Windows.Forms.RadioButton();
-            this.rbOne = new System.Windows.Forms.RadioButton();
+            this.rbR71 = new System.Windows.Forms.RadioButton();
+            this.rbR7X = new System.Windows.Forms.RadioButton();
             this.label1 = new System.Windows.Forms.Label();
             this.label2 = new System.Windows.Forms.Label();
             this.tbVersion = new System.Windows.Forms.TextBox();
@@ -203,28 +203,28 @@ namespace TALRENOR
             this.lMB.TabIndex = 28;
             this.lMB.Text = "主板类型";
             // 
-            // rbDalriRen
+            // rbR71
             // 
-            this.rbDalriRen.AutoSize = true;
-            this.rbDalriRen.Location = new System.Drawing.Point(140, 218);
-            this.rbDalriRen.Name = "rbDalriRen";
-            this.rbDalriRen.Size = new System.Drawing.Size(41, 16);
-            this.rbDalriRen.TabIndex = 29;
-            this.rbDalriRen.Text = "R71";
-            this.rbDalriRen.UseVisualStyleBackColor = true;
-            this.rbDalriRen.Visible = false;
+            this.rbR71.AutoSize = true;
+            this.rbR71.Location = new System.Drawing.Point(140, 218);
+            this.rbR71.Name = "rbR71";
+            this.rbR71.Size = new System.Drawing.Size(41, 16);
+            this.rbR71.TabIndex = 29;
+            this.rbR71.Text = "R71";
+            this.rbR71.UseVisualStyleBackColor = true;
+            this.rbR71.Visible = false;
             // 
-            // rbOne
+            // rbR7X
             // 
-            this.rbOne.AutoSize = true;
-            this.rbOne.Checked = true;
-            this.rbOne.Location = new System.Drawing.Point(254, 218);
-            this.rbOne.Name = "rbOne";
-            this.rbOne.Size = new System.Drawing.Size(41, 16);
-            this.rbOne.TabIndex = 30;
-            this.rbOne.TabStop = true;
-            this.rbOne.Text = "R7X";
-            this.rbOne.UseVisualStyleBackColor = true;
+            this.rbR7X.AutoSize = true;
+            this.rbR7X.Checked = true;
+            this.rbR7X.Location = new System.Drawing.Point(254, 218);
+            this.rbR7X.Name = "rbR7X";
+            this.rbR7X.Size = new System.Drawing.Size(41, 16);
+            this.rbR7X.TabIndex = 30;
+            this.rbR7X.TabStop = true;
+            this.rbR7X.Text = "R7X";
+            this.rbR7X.UseVisualStyleBackColor = true;
             // 
             // label1
             // 
@@ -279,8 +279,8 @@ namespace TALRENOR
             this.Controls.Add(this.tbVersion);
             this.Controls.Add(this.label2);
             this.Controls.Add(this.label1);
-            this.Controls.Add(this.rbOne);
-            this.Controls.Add(this.rbDalriRen);
+            this.Controls.Add(this.rbR7X);
+            this.Controls.Add(this.rbR71);
             this.Controls.Add(this.lMB);
             this.Controls.Add(this.btChoice);
             this.Controls.Add(this.lPath);
