@@ -25,7 +25,7 @@ namespace TALRENOR
         private System.Windows.Forms.Label label1;
         private System.Windows.Forms.Label label2;
         private System.Windows.Forms.TextBox tbVersion;
-        private System.Windows.Forms.TextBox tbMahine;
+        private System.Windows.Forms.TextBox tbMachine;
 
         /// Disposes resources used by the form.
         protected override void Dispose(bool disposing)
@@ -62,7 +62,7 @@ namespace TALRENOR
             this.label1 = new System.Windows.Forms.Label();
             this.label2 = new System.Windows.Forms.Label();
             this.tbVersion = new System.Windows.Forms.TextBox();
-            this.tbMahine = new System.Windows.Forms.TextBox();
+            this.tbMachine = new System.Windows.Forms.TextBox();
             this.comManager1 = new ComManager();
             ((System.ComponentModel.ISupportInitialize)(this.pictureBox1)).BeginInit();
             this.panel1.SuspendLayout();
@@ -252,13 +252,13 @@ namespace TALRENOR
             this.tbVersion.Size = new System.Drawing.Size(132, 21);
             this.tbVersion.TabIndex = 33;
             // 
-            // tbMahine
+            // tbMachine
             // 
-            this.tbMahine.Location = new System.Drawing.Point(182, 173);
-            this.tbMahine.Name = "tbMahine";
-            this.tbMahine.ReadOnly = true;
-            this.tbMahine.Size = new System.Drawing.Size(194, 21);
-            this.tbMahine.TabIndex = 34;
+            this.tbMachine.Location = new System.Drawing.Point(182, 173);
+            this.tbMachine.Name = "tbMachine";
+            this.tbMachine.ReadOnly = true;
+            this.tbMachine.Size = new System.Drawing.Size(194, 21);
+            this.tbMachine.TabIndex = 34;
             // 
             // comManager1
             // 
@@ -275,7 +275,7 @@ namespace TALRENOR
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             this.ClientSize = new System.Drawing.Size(396, 429);
             this.ControlBox = false;
-            this.Controls.Add(this.tbMahine);
+            this.Controls.Add(this.tbMachine);
             this.Controls.Add(this.tbVersion);
             this.Controls.Add(this.label2);
             this.Controls.Add(this.label1);

@@ -243,7 +243,7 @@ namespace TALRENOR
                     }
                     return false;
                 }
-                tbMahine.Text = string.Format("{0}", machine);
+                tbMachine.Text = string.Format("{0}", machine);
                 tbVersion.Text = string.Format("{0}", version);
             }
             catch (Exception e)

@@ -47,7 +47,7 @@ namespace StmCanHost.Tests
             using (main form = Open(WriteWfm("WFM2.0", 100, new byte[100])))
             {
                 Assert.Equal("V2.3", Find<TextBox>(form, "tbVersion").Text.TrimEnd('\0'));
-                Assert.Equal("STM32F103", Find<TextBox>(form, "tbMahine").Text.TrimEnd('\0'));
+                Assert.Equal("STM32F103", Find<TextBox>(form, "tbMachine").Text.TrimEnd('\0'));
                 Assert.Equal("更新", Find<Button>(form, "btDownload").Text);
             }
         }
@@ -61,7 +61,7 @@ namespace StmCanHost.Tests
             using (main form = Open(WriteWfm(signature, lengthField, new byte[size])))
             {
                 Assert.Equal("", Find<TextBox>(form, "tbVersion").Text);
-                Assert.Equal("", Find<TextBox>(form, "tbMahine").Text);
+                Assert.Equal("", Find<TextBox>(form, "tbMachine").Text);
                 Find<Button>(form, "btDownload").PerformClick();
                 Assert.Equal(Program.LangRM().GetString("MSG7"), Find<Label>(form, "lMessage").Text);
             }
