@@ -211,22 +211,22 @@ namespace TALRENOR
                 br.Close();
                 fs.Close();
                 //文件头标识
-                byte[] @sbyte = new Byte[6];
+                byte[] sbyteFormat = new Byte[6];
                 byte[] sbytelen = new Byte[4];
                 byte[] sbyteMcu = new Byte[20];
                 byte[] sbyteVersion = new Byte[10];
-                Buffer.BlockCopy(data, 0, @sbyte, 0, 6);
+                Buffer.BlockCopy(data, 0, sbyteFormat, 0, 6);
                 Buffer.BlockCopy(data, 6, sbytelen, 0, 4);
                 Buffer.BlockCopy(data, 10, sbyteMcu, 0, 20);
                 Buffer.BlockCopy(data, 30, sbyteVersion, 0, 10);
 
                 System.Text.Encoding byteConverter = System.Text.Encoding.ASCII;
-                string sbytevar = byteConverter.GetString(@sbyte);
+                string format = byteConverter.GetString(sbyteFormat);
                 uint package = BitConverter.ToUInt32(sbytelen, 0);
                 string machine = byteConverter.GetString(sbyteMcu);
                 string version = byteConverter.GetString(sbyteVersion);
 
-                if ((sbytevar != "WFM1.0") && (sbytevar != "WFM2.0"))
+                if ((format != "WFM1.0") && (format != "WFM2.0"))
                 {
                     if (ShowError == true)
                     {
