@@ -243,8 +243,8 @@ namespace TALRENOR
                     }
                     return false;
                 }
-                tbMachine.Text = string.Format("{0}", machine);
-                tbVersion.Text = string.Format("{0}", version);
+                tbMachine.Text = machine;
+                tbVersion.Text = version;
             }
             catch (Exception e)
             {
