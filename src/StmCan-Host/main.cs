@@ -313,7 +313,7 @@ namespace TALRENOR
         {
             if (this.state == PS.PS_START)
             {
-                if (data == 0xEB)
+                if (data == START_BYTE1)
                 {
                     this.state = PS.PS_HEAD;
                     return;
@@ -322,7 +322,7 @@ namespace TALRENOR
             }
             else if (this.state == PS.PS_HEAD)
             {
-                if (data == 0xA5)
+                if (data == START_BYTE2)
                 {
                     this.state = PS.PS_PAYLOAD;
                     return;
