@@ -205,7 +205,7 @@ namespace TALRENOR
             int pagecount = (int)(length / PAGE_SIZE) + ((length % PAGE_SIZE) > 0 ? 1 : 0);
             int page = 0;
 
-            SendBeginFlash((int)pagecount);
+            SendBeginFlash(pagecount);
             System.Windows.Forms.Application.DoEvents();
             System.Threading.Thread.Sleep(100);
 
