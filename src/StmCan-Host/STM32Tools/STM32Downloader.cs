@@ -269,8 +269,8 @@ namespace TALRENOR
 
         void RunFirmware()
         {
-            PayloadStruct reset = new PayloadStruct(0xF3);
-            byte[] buffer = reset.Buffer();
+            PayloadStruct run = new PayloadStruct(0xF3);
+            byte[] buffer = run.Buffer();
             mSerial.Write(buffer, 0, buffer.Length);
             mState = STM32Status.Lost;
         }
@@ -284,14 +284,14 @@ namespace TALRENOR
 
         void SendEraseFlash()
         {
-            PayloadStruct shake = new PayloadStruct(0x02);
-            byte[] buffer = shake.Buffer();
+            PayloadStruct erase = new PayloadStruct(0x02);
+            byte[] buffer = erase.Buffer();
             mSerial.Write(buffer, 0, buffer.Length);
         }
 
-        void SendBeginFlash(long filelength)
+        void SendBeginFlash(long pagecount)
         {
-            byte[] a = BitConverter.GetBytes((UInt32)filelength);
+            byte[] a = BitConverter.GetBytes((UInt32)pagecount);
             byte[] flashlength = new byte[5];
             flashlength[0] = 0x04;
             Buffer.BlockCopy(a, 0, flashlength, 1, a.Length < 4 ? a.Length : 4);
