@@ -318,7 +318,7 @@ namespace TALRENOR
         }
 
 
-        static void ShowError(string errorMessage1, string errorMessage2)
+        static void ShowError(string message, string details)
         {
         }
     }
